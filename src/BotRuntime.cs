@@ -54,6 +54,17 @@ internal static class BotRuntime
 	static AutoResetDelay restarter = new AutoResetDelay(30000, false);
 	internal static Bitmap SourceBitmap = null;
 
+	internal static void Start()
+	{
+		LoadGraphics();
+		ReadGamePath();
+		GameSetup();
+		SetModuleManager(new ModuleManager());
+		SetFrameRate(20);
+		SetWorkerThread(new Thread(GameInjetLogic) {IsBackground = true});
+		GetWorkerThread().Start();
+	}
+
 	public static ModuleManager GetModuleManager()
 	{
 		return _moduleManager;

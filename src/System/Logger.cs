@@ -138,7 +138,7 @@ namespace System
             // With no args the text is used as-is, so a plain string containing braces does not
             // reach string.Format and cannot throw.
             if (args.Length > 0) format = string.Format(format, args);
-            WriteMsgInternal(ColorError, format, false, LogLevel.Info, true);
+            WriteMsgInternal(ColorError, format, false, LogLevel.Error, true);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace System
         public static void Warning(string format, params object[] args)
         {
             if (args.Length > 0) format = string.Format(format, args);
-            WriteMsgInternal(ColorWarning, format, false, LogLevel.Info, true);
+            WriteMsgInternal(ColorWarning, format, false, LogLevel.Warning, true);
         }
 
         /// <summary>

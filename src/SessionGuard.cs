@@ -1,0 +1,4 @@
+internal static class SessionGuard
+{
+	internal static volatile bool IsShuttingDown;
+}
