@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using Xunit;
 
@@ -54,11 +54,30 @@ public class BotRuntimeTests
     }
 
     [Fact]
+    public void FailedWindowCaptureLogsAnErrorAndRaisesNoFrame()
+    {
+        bool raised = false;
+        Action<Bitmap> handler = frame => raised = true;
+        BotRuntime.AddFrameCaptured(handler);
+        var messages = LoggerTests.Collect(BotRuntime.CaptureFrame);
+        BotRuntime.RemoveFrameCaptured(handler);
+
+        Assert.False(raised);
+        Assert.Contains(messages, message => message.LogLevel == LogLevel.Error && message.Message.StartsWith("1232083648"));
+    }
+
+    [Fact]
+    public void HiddenCallsGoThroughTheConnectionStandIn()
+    {
+        BotRuntime.AttachToForm(new Form());
+        BotRuntime.ReleaseHost();
+        BotRuntime.HandleUnknownProcess();
+    }
+
+    [Fact]
     public void FrameLoopRunsModulesFiberAndQueuedActionsUntilStopped()
     {
         Core.IsAuthenticated = true;
-        BotRuntime.Start();
-        Process game = Process.Start("sleep", "60");
         string failure = null;
         Logger.OnLogMessageDelegate logged = message =>
         {
@@ -66,6 +85,9 @@ public class BotRuntimeTests
                 failure = message.Message;
         };
         Logger.OnMessage += logged;
+        // In DEBUG builds Start packs the graphics first and logs how many it packed.
+        Assert.Contains(LoggerTests.Collect(BotRuntime.Start), message => message.Message.Contains("Dev Debug: 1232081348"));
+        Process game = Process.Start("sleep", "60");
         try
         {
             BotRuntime.SourceBitmap = new Bitmap(1, 1);
@@ -78,6 +100,13 @@ public class BotRuntimeTests
             BotRuntime.ScriptFiber = new Fiber<int>(Steps(() => steps++));
             Assert.True(WaitFor(() => BotRuntime.ScriptFiber == null));
             Assert.Equal(2, steps);
+
+            BotRuntime.SetPaused(true);
+            Thread.Sleep(100);
+            int pausedAt = frames;
+            Thread.Sleep(200);
+            Assert.Equal(pausedAt, frames);
+            BotRuntime.SetPaused(false);
 
             int ranOn = 0;
             BotRuntime.EnqueueAction(() => { throw new InvalidOperationException("queued failure"); });
