@@ -315,11 +315,13 @@ internal static class BotRuntime
 	{
 		try
 		{
-			RegistryKey key = Registry.LocalMachine.OpenSubKey(StringResolver.ResolveString(1232081389));
-			if (key == null)
-				return;
-			_gamePath = (string) key.GetValue(StringResolver.ResolveString(1232081283));
-			_gamePath += StringResolver.ResolveString(1232081328);
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(StringResolver.ResolveString(1232081389)))
+			{
+				if (key == null)
+					return;
+				_gamePath = (string) key.GetValue(StringResolver.ResolveString(1232081283));
+				_gamePath += StringResolver.ResolveString(1232081328);
+			}
 		}
 		catch (Exception ex)
 		{
@@ -431,7 +433,11 @@ internal static class BotRuntime
 			lock (BitmapLock)
 			{
 				if ((FrameBitmap == null) || (FrameBitmap.Width != 1))
+				{
+					if (FrameBitmap != null)
+						FrameBitmap.Dispose();
 					FrameBitmap = new Bitmap(1, 1);
+				}
 			}
 		}
 	}
@@ -613,6 +619,7 @@ internal static class BotRuntime
 
 		lock (BitmapLock)
 		{
+			FrameBitmap.Dispose();
 			FrameBitmap = new Bitmap(1, 1);
 		}
 
@@ -705,6 +712,7 @@ internal static class BotRuntime
 					return;
 				}
 
+				using (shot)
 				lock (BitmapLock)
 				{
 					if (FrameBitmap.PixelFormat != PixelFormat.Format32bppRgb)
@@ -721,8 +729,6 @@ internal static class BotRuntime
 
 					GameStateCheck.DetectGameState(FrameBitmap);
 				}
-
-				shot.Dispose();
 			}
 
 			GC.Collect(0, GCCollectionMode.Optimized);
@@ -758,9 +764,9 @@ internal static class BotRuntime
 
 	internal static Rectangle ScaleRectangle(RectangleF rec)
 	{
-		return Rectangle.FromLTRB((int) (rec.Left*GetBitmapHeight()),
+		return Rectangle.FromLTRB((int) (rec.Left*GetBitmapWidth()),
 			(int) (rec.Top*GetBitmapHeight()),
-			(int) (rec.Right*GetBitmapHeight()),
+			(int) (rec.Right*GetBitmapWidth()),
 			(int) (rec.Bottom*GetBitmapHeight()));
 	}
 
@@ -821,10 +827,14 @@ internal static class BotRuntime
 		try
 		{
 			GetModuleManager().Stop();
-			DropProcess();
 		}
-		catch (Exception)
+		catch (Exception ex)
 		{
+			Logger.Exception(nameof(StopBot), ex);
+		}
+		finally
+		{
+			DropProcess();
 		}
 	}
 

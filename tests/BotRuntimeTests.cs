@@ -143,7 +143,7 @@ public class BotRuntimeTests
         Assert.Equal(new Point(200, 150), BotRuntime.ToClientPoint(new Point(100, 75)));
         Assert.Equal(new Point(100, 150), BotRuntime.ToBitmapPoint(0.25, 0.5));
         Assert.Equal(Rectangle.FromLTRB(100, 150, 300, 300), BotRuntime.CreateScaledRectangle(0.25, 0.5, 0.75, 1));
-        Assert.Equal(Rectangle.FromLTRB(75, 150, 225, 300), BotRuntime.ScaleRectangle(RectangleF.FromLTRB(0.25f, 0.5f, 0.75f, 1f)));
+        Assert.Equal(Rectangle.FromLTRB(100, 150, 300, 300), BotRuntime.ScaleRectangle(RectangleF.FromLTRB(0.25f, 0.5f, 0.75f, 1f)));
     }
 
     [Fact]

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -94,6 +96,27 @@ public class LoggerTests
             Logger.Info("inside");
             Assert.Equal("inside" + NewLine + NewLine, scope.GetCapturedText());
         }
+
+        // Another thread logging while a scope is open waits for it instead of deadlocking.
+        var inScope = new ManualResetEventSlim();
+        var scoped = Task.Run(() =>
+        {
+            using (new Logger.CaptureScope(true))
+            {
+                inScope.Set();
+                Thread.Sleep(300);
+                Logger.WriteInline(Color.Green, "inline", LogLevel.Info);
+            }
+        });
+        inScope.Wait();
+        var other = Task.Run(() => Logger.Info("other"));
+        Assert.True(Task.WaitAll(new[] {scoped, other}, 5000));
+
+        // A scope that ends with an empty buffer still writes its newline and lets go of the buffer.
+        Logger.FlushMessageBuffer();
+        var messages = Collect(() => new Logger.CaptureScope(true).Dispose());
+        Assert.Equal(NewLine, Assert.Single(messages).Message);
+        Assert.True(Task.Run(() => Logger.Info("after")).Wait(5000));
     }
 
     [Fact]

@@ -296,9 +296,9 @@ namespace System
             WriteMsgInternal(color, text, false, LogLevel.Info, true);
         }
         /// <summary>
-        /// Holds the messageBuffer monitor from construction until Dispose. Other threads' messages
-        /// wait in LogBoxWriter until then. Dispose must run on the thread that created the scope,
-        /// because Monitor.Exit requires the owning thread.
+        /// Holds logBufferLock and the messageBuffer monitor from construction until Dispose. Other
+        /// threads' messages wait in WriteMsgInternal until then. Dispose must run on the thread
+        /// that created the scope, because Monitor.Exit requires the owning thread.
         /// </summary>
         internal sealed class CaptureScope: IDisposable
         {
@@ -334,10 +334,10 @@ namespace System
             {
                 if (insertSOL)
                 {
-                    // Last() needs at least one buffered message. The newline takes that message's
-                    // level and is written before the lock is released, so it lands inside the
-                    // capture.
-                    WriteInline(ColorInfo, Environment.NewLine, Logger.messageBuffer.Last().LogLevel);
+                    // The newline takes the last buffered message's level, Info if there is none, and
+                    // is written before the lock is released, so it lands inside the capture.
+                    WriteInline(ColorInfo, Environment.NewLine,
+                        Logger.messageBuffer.Count > 0 ? Logger.messageBuffer.Last().LogLevel : LogLevel.Info);
                 }
                 Logger.LogBufferExit();
             }
@@ -399,9 +399,10 @@ namespace System
             {
                 LogBoxHandler = LogBoxWriter;
             }
-            OnMessage += LogBoxHandler;
+            lock (logBufferLock)
             lock (messageBuffer)
             {
+                OnMessage += LogBoxHandler;
                 foreach (var msg in messageHistory)
                 {
                     messageBuffer.Add(msg);
@@ -514,12 +515,14 @@ namespace System
         /// </summary>
         private static void LogBufferEnter()
         {
+            Monitor.Enter(logBufferLock);
             Monitor.Enter(messageBuffer);
         }
 
         private static void LogBufferExit()
         {
             Monitor.Exit(messageBuffer);
+            Monitor.Exit(logBufferLock);
         }
         private static void LogBoxWriter(LogMessage line)
         {
