@@ -247,8 +247,7 @@ internal static class BotRuntime
 		do
 		{
 			original = eventCopy;
-			var targetReadOnly = Interlocked.CompareExchange(ref _frameCaptured, (Action<Bitmap>) Delegate.Remove(original, eventHandler), original);
-			eventCopy = targetReadOnly;
+			eventCopy = Interlocked.CompareExchange(ref _frameCaptured, (Action<Bitmap>) Delegate.Remove(original, eventHandler), original);
 		} while (eventCopy != original);
 	}
 
@@ -281,11 +280,11 @@ internal static class BotRuntime
 		{
 			if (Directory.Exists(subpath))
 			{
-				foreach (string filePath2 in Directory.EnumerateFiles(subpath))
+				foreach (string path in Directory.EnumerateFiles(subpath))
 				{
-					if (Path.GetFileName(filePath2) == StringResolver.ResolveString(1232080903))
+					if (Path.GetFileName(path) == StringResolver.ResolveString(1232080903))
 						continue;
-					string filePath = subpath + StringResolver.ResolveString(1232080951) + Path.GetFileName(filePath2);
+					string filePath = subpath + StringResolver.ResolveString(1232080951) + Path.GetFileName(path);
 					if (filePath.EndsWith(StringResolver.ResolveString(1232093183)) || filePath.EndsWith(StringResolver.ResolveString(1232092269)))
 					{
 						store.Add(filePath, (Bitmap) Image.FromFile(filePath));
@@ -293,8 +292,8 @@ internal static class BotRuntime
 					}
 					else if (filePath.EndsWith(StringResolver.ResolveString(1232091634)))
 					{
-						string file = File.ReadAllText(filePath);
-						store.Add(filePath, file);
+						string text = File.ReadAllText(filePath);
+						store.Add(filePath, text);
 						count++;
 					}
 					else
@@ -418,11 +417,11 @@ internal static class BotRuntime
 					continue;
 				}
 
-				IntPtr iphWnd;
+				IntPtr hWnd;
 				IntPtr child;
 
-				if (WaitForProfile(process, out iphWnd, out child))
-					SetCoreFrame(process, iphWnd, child);
+				if (WaitForProfile(process, out hWnd, out child))
+					SetCoreFrame(process, hWnd, child);
 				else
 					SkipList.Add(process.Id, 3.0);
 			}
