@@ -51,7 +51,7 @@ internal static class BotRuntime
 
 	internal static Fiber ScriptFiber = null;
 	internal static bool IsInitialized = false;
-	static AutoResetDelay restarter = new AutoResetDelay(30000, false);
+	static AutoResetDelay _errorRepeatDelay = new AutoResetDelay(30000, false);
 	internal static Bitmap SourceBitmap = null;
 
 	internal static void Start()
@@ -61,7 +61,7 @@ internal static class BotRuntime
 		GameSetup();
 		SetModuleManager(new ModuleManager());
 		SetFrameRate(20);
-		SetWorkerThread(new Thread(GameInjetLogic) {IsBackground = true});
+		SetWorkerThread(new Thread(FrameLoop) {IsBackground = true});
 		GetWorkerThread().Start();
 	}
 
@@ -328,7 +328,7 @@ internal static class BotRuntime
 		}
 	}
 
-	static void GameInjetLogic()
+	static void FrameLoop()
 	{
 		while (!Core.IsAuthenticated)
 		{
@@ -401,7 +401,7 @@ internal static class BotRuntime
 
 			if (hwnd != IntPtr.Zero)
 			{
-				if (restarter.IsReady)
+				if (_errorRepeatDelay.IsReady)
 					Logger.Error(StringResolver.ResolveString(1232081162));
 				return;
 			}
