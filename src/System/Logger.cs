@@ -30,27 +30,27 @@ namespace System
                 // Lock-free subscribe. If another thread swaps the field between the read and
                 // CompareExchange, the loop retries with the newer list, so a concurrent add or
                 // remove is never lost.
-                var supplier = OnLogMessage;
+                var current = OnLogMessage;
                 OnLogMessageDelegate before, after;
                 do
                 {
-                    before = supplier;
+                    before = current;
                     after = (OnLogMessageDelegate) Delegate.Combine(before, value);
-                    supplier = Interlocked.CompareExchange(ref OnLogMessage, after, before);
-                } while (supplier != before);
+                    current = Interlocked.CompareExchange(ref OnLogMessage, after, before);
+                } while (current != before);
             }
             remove
             {
                 // Same retry loop as add, so removing a handler cannot drop one that was added at
                 // the same moment.
-                var supplier = OnLogMessage;
+                var current = OnLogMessage;
                 OnLogMessageDelegate before, after;
                 do
                 {
-                    before = supplier;
+                    before = current;
                     after = (OnLogMessageDelegate) Delegate.Remove(before, value);
-                    supplier = Interlocked.CompareExchange(ref OnLogMessage, after, before);
-                } while (supplier != before);
+                    current = Interlocked.CompareExchange(ref OnLogMessage, after, before);
+                } while (current != before);
             }
         }
 
@@ -121,8 +121,7 @@ namespace System
         /// </summary>
         internal static LogMessage[] GetRecentMessages()
         {
-            var result = exceptionHistory.ToArray();
-            return result;
+            return exceptionHistory.ToArray();
         }
 
         #region Logging functions
@@ -326,8 +325,7 @@ namespace System
                     }
                     start++;
                 }
-                string result = sb.ToString();
-                return result;
+                return sb.ToString();
             }
 
             public void Dispose()
@@ -582,36 +580,36 @@ namespace System
             {
                 get { return Time; }
             }
-            private void SetTimestamp(DateTime msg)
+            private void SetTimestamp(DateTime value)
             {
-                Time = msg;
+                Time = value;
             }
 
             public Color Color
             {
                 get { return color; }
             }
-            private void SetColor(Color msg)
+            private void SetColor(Color value)
             {
-                color = msg;
+                color = value;
             }
 
             public bool IsInline
             {
                 get { return inline; }
             }
-            private void SetIsInline(bool msg)
+            private void SetIsInline(bool value)
             {
-                inline = msg;
+                inline = value;
             }
 
             public LogLevel LogLevel
             {
                 get { return logLevel; }
             }
-            private void SetLogLevel(LogLevel msg)
+            private void SetLogLevel(LogLevel value)
             {
-                logLevel = msg;
+                logLevel = value;
             }
  
             public bool ShowInUI
@@ -626,10 +624,8 @@ namespace System
             {
                 get
                 {
-                    var result =
-                        string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}: ", Timestamp.Hour, Timestamp.Minute, Timestamp.Second,
-                            Timestamp.Millisecond);
-                    return result;
+                    return string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}: ", Timestamp.Hour, Timestamp.Minute, Timestamp.Second,
+                        Timestamp.Millisecond);
                 }
             }
 
@@ -637,9 +633,8 @@ namespace System
             {
                 get
                 {
-                    var result = string.Format("{0:D2}:{1:D2}:{2:D2}: ", Timestamp.Hour, Timestamp.Minute,
+                    return string.Format("{0:D2}:{1:D2}:{2:D2}: ", Timestamp.Hour, Timestamp.Minute,
                         Timestamp.Second);
-                    return result;
                 }
             }
         }
