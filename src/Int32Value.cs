@@ -22,8 +22,7 @@ internal sealed class Int32Value : ObjectBase
 	public override ExpressionBase Combine(ExpressionBase a)
 	{
 		this.SetTargetType(a.GetTargetType());
-		ValueKind b = a.GetValueKind();
-		if (b != ValueKind.Int32)
+		if (a.GetValueKind() != ValueKind.Int32)
 		{
 			throw new ArgumentOutOfRangeException();
 		}

@@ -2,24 +2,24 @@ using System;
 
 internal sealed class NativeUIntValue : ExpressionBase
 {
-	private UIntPtr _checkData;
+	private UIntPtr _value;
 
 	public UIntPtr GetNativeValue()
 	{
-		return this._checkData;
+		return this._value;
 	}
 
 	public void SetNativeValue(UIntPtr value)
 	{
-		this._checkData = value;
+		this._value = value;
 	}
 
 	public override ExpressionBase Clone()
 	{
-		NativeUIntValue consumerData = new NativeUIntValue();
-		consumerData.SetNativeValue(this._checkData);
-		consumerData.SetTargetType(base.GetTargetType());
-		return consumerData;
+		NativeUIntValue copy = new NativeUIntValue();
+		copy.SetNativeValue(this._value);
+		copy.SetTargetType(base.GetTargetType());
+		return copy;
 	}
 
 	public override object GetBoxedValue()
@@ -27,9 +27,9 @@ internal sealed class NativeUIntValue : ExpressionBase
 		return this.GetNativeValue();
 	}
 
-	public override void SetValue(object csi)
+	public override void SetValue(object value)
 	{
-		this.SetNativeValue((UIntPtr)csi);
+		this.SetNativeValue((UIntPtr)value);
 	}
 
 	public override ValueKind GetValueKind()
@@ -52,13 +52,13 @@ internal sealed class NativeUIntValue : ExpressionBase
 			this.SetNativeValue((UIntPtr)(ulong)((LongVariant)a).GetValue());
 			break;
 		case ValueKind.UShort:
-			this.SetNativeValue((UIntPtr)(uint)((UInt16Value)a).GetValue());
+			this.SetNativeValue((UIntPtr)((UInt16Value)a).GetValue());
 			break;
 		case ValueKind.UInt:
 			this.SetNativeValue((UIntPtr)((UInt32Value)a).GetValue());
 			break;
 		case ValueKind.Byte:
-			this.SetNativeValue((UIntPtr)(ulong)((ByteVariant)a).GetValue());
+			this.SetNativeValue((UIntPtr)((ByteVariant)a).GetValue());
 			break;
 		case ValueKind.ULong:
 			this.SetNativeValue((UIntPtr)((UlongVariant)a).GetValue());
