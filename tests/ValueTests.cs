@@ -57,13 +57,13 @@ public class ValueTests
         var native = new NativeUIntValue();
         native.SetNativeValue(new UIntPtr(11));
 
-        var expected = new ExpressionBase[] {flag, number, letter, single, day, uint16, uint32, byteValue, uint64, real, native};
+        var sources = new ExpressionBase[] {flag, number, letter, single, day, uint16, uint32, byteValue, uint64, real, native};
         var results = new ulong[] {1, 5, 65, 7, 2, 3, 4, 6, 9, 8, 11};
-        for (int i = 0; i < expected.Length; i++)
+        for (int i = 0; i < sources.Length; i++)
         {
-            expected[i].SetTargetType(typeof(ulong));
+            sources[i].SetTargetType(typeof(ulong));
             var target = new NativeUIntValue();
-            target.Combine(expected[i]);
+            target.Combine(sources[i]);
             Assert.Equal(results[i], target.GetNativeValue().ToUInt64());
             Assert.Equal(typeof(ulong), target.GetTargetType());
         }
